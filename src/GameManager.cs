@@ -352,7 +352,7 @@ public class GameManager : MonoBehaviour
 			// Eases from the title position toward -cameraDepth, keeping 99.5% of the remaining
 			// gap each frame, and stops scrolling once within 0.01.
 			if(cameraContainer.position.y > -cameraDepth + 0.01f) 
-				cameraContainer.position = new Vector3(horizontalTileCount*0.5f, -cameraDepth + (cameraContainer.position.y-cameraDepth) * 0.995f, -50);
+				cameraContainer.position = new Vector3(horizontalTileCount*0.5f, -cameraDepth + (cameraContainer.position.y+cameraDepth) * 0.995f, -50);
 			else
 				scrollingToGame = false;
 			

@@ -209,6 +209,17 @@ public class HUDControl : MonoBehaviour
 			coinStyle.normal.textColor = depthColor;
 			GUI.Box(new Rect(Screen.width * 0.5f, Screen.height * 0.1f, Screen.width * 0.5f, Screen.height * 0.1f), depthString, coinStyle);
 		}
+		airStyle.fontSize = ((int)(airSize * barWidth));
+		// The air marker fades in under water and flashes with airFlashTimer; its shadow goes 2
+		// scaled pixels down and right, as the coin readout's does.
+		if ((airStyle.fontSize >= 2))
+		{
+			SetGuiAlpha(airFadeTimer * (0.6f + 0.4f * Mathf.Sin(airFlashTimer)));
+			airStyle.normal.textColor = airShadowColor;
+			GUI.Box(new Rect(airPos.x - 1 + 2 * barWidth, airPos.y - 1 + 2 * barWidth, 2, 2), "AIR", airStyle);
+			airStyle.normal.textColor = airColor;
+			GUI.Box(new Rect(airPos.x - 1, airPos.y - 1, 2, 2), "AIR", airStyle);
+		}
 		float menuStrength = 1f;
 		SetGuiAlpha(menuStrength);
 		if ((gameOverTimer > 0))

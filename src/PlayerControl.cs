@@ -348,10 +348,10 @@ public class PlayerControl : MonoBehaviour {
 			}
 		}
 		
-		// Crossing depth 350 wraps the player back near the top, and counts as victory only with
+		// Crossing depth 350 lands the player on the hell floor, and counts as victory only with
 		// at least 50 coins.
 		if (checkPos.y > 350) {
-			position.y = 10f - height * dir * 1.001f;
+			position.y = 350f - height * dir * 1.001f;
 			if (coins >= 50)
 				victory = true;
 			triggeredCollision = true;

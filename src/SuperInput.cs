@@ -1,11 +1,5 @@
 using UnityEngine;
 
-public enum TouchMode {
-	Joystick,
-	DPadLarge,
-	DPadSmall
-}
-
 public class SuperInput : MonoBehaviour {
     public float minJoystickMovement;
 	public float thumbCircleTime;
@@ -105,12 +99,12 @@ public class SuperInput : MonoBehaviour {
 	public void Awake() {
 		instance = this;
 	
-		// The saved touch mode is never read back: on first run the default is stored, and on
-		// later runs the mode is set to Joystick.
+		// On first run the default is stored, and on later runs the saved touch mode is read
+		// back.
 		if(!PlayerPrefs.HasKey("Touch Mode"))
 			PlayerPrefs.SetInt("Touch Mode", (int)touchMode);
 		else
-			touchMode = TouchMode.Joystick;
+			touchMode = (TouchMode)PlayerPrefs.GetInt("Touch Mode");
 		
 		switch(touchMode) {
 			case TouchMode.DPadLarge:
@@ -164,8 +158,8 @@ public class SuperInput : MonoBehaviour {
 					// Before the first dig, a tap high on the screen cycles the touch mode and is
 					// not counted as a jump. The test compares y with 5/6 of the width.
 					if(touch.position.y > (Screen.width * 5f) / 6) {
-						// The last enum value wraps back to DPadLarge, so cycling moves through
-						// the d-pad modes only and never returns to Joystick.
+						// The last enum value, Joystick, wraps back to DPadLarge, so cycling
+						// goes through all three modes.
 						if(touchMode == (TouchMode)((new System.Collections.Generic.List<string>(System.Enum.GetNames(typeof(TouchMode)))).Count - 1))
 							touchMode = TouchMode.DPadLarge;
 						else
@@ -263,5 +257,22 @@ public class SuperInput : MonoBehaviour {
 	
 	public void OnGUI() {
 		GUI.depth = 100;
+		
+		Color color = GUI.color;
+		if(touchMode != TouchMode.Joystick) {
+			// Where and how large Update's touch test takes the d-pad to be; GUI y runs from the
+			// top, as dPadPosition does.
+			float realDPadSize = baseDPadSize * dPadSize * Screen.width;
+			color.a = dPadAlpha;
+			GUI.color = color;
+			GUI.Box(new Rect(Screen.width * dPadPosition.x - realDPadSize, Screen.height * dPadPosition.y - realDPadSize, realDPadSize * 2, realDPadSize * 2), string.Empty, dPadStyle);
+		}
+		else {
+			// The thumb circle grows in while the joystick is held; touch y runs from the bottom.
+			float circleSize = thumbCircleSize * Screen.width * thumbCircleTimer;
+			GUI.Box(new Rect(joystickPosition.x - circleSize * 0.5f, Screen.height - joystickPosition.y - circleSize * 0.5f, circleSize, circleSize), string.Empty, thumbCircleStyle);
+		}
+		color.a = 1;
+		GUI.color = color;
 	}
 }
