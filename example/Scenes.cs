@@ -238,6 +238,8 @@ public static class Scenes
 			Enemy("Bat", EnemyType.Bat), Enemy("Worm", EnemyType.Worm), Enemy("Spider", EnemyType.Spider),
 			Fire(), Boulder(), Spikes()
 		};
+		foreach (GameObject prop in manager.propPrefabs)
+			Host.MakePrefab(prop);
 	}
 
 	/// <summary>A 0.4 by 0.8 miner: it fits a tunnel and jumps about 1.6 tiles high.</summary>
@@ -323,7 +325,6 @@ public static class Scenes
 			food.meshFilter = prop.AddComponent<MeshFilter>();
 			food.meshes = new Mesh[] { new Mesh(), new Mesh(), new Mesh() };
 		}
-		Host.MakePrefab(prop);
 		return prop;
 	}
 
@@ -345,7 +346,6 @@ public static class Scenes
 		enemy.jumpsPerSecond = 0.5f;
 		enemy.turnSmooth = 10;
 		enemy.bloodEffect = Particles("Blood", prop.transform, 0);
-		Host.MakePrefab(prop);
 		return prop;
 	}
 
@@ -359,7 +359,6 @@ public static class Scenes
 		fire.myBurnLoop = Add<AudioSource>("Burn Loop", prop.transform);
 		fire.myBurnoutSound = Add<AudioSource>("Burnout", prop.transform);
 		prop.AddComponent<GroundedPropHelper>().checkContinuously = true;
-		Host.MakePrefab(prop);
 		return prop;
 	}
 
@@ -373,7 +372,6 @@ public static class Scenes
 		boulder.myGraphic = Make("Boulder Graphic", prop.transform).transform;
 		boulder.slideSound = Add<AudioSource>("Slide", prop.transform);
 		boulder.landingSound = Add<AudioSource>("Landing", prop.transform);
-		Host.MakePrefab(prop);
 		return prop;
 	}
 
@@ -384,7 +382,6 @@ public static class Scenes
 		prop.layer = 8;
 		prop.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 1);
 		prop.AddComponent<GroundedPropHelper>().checkContinuously = true;
-		Host.MakePrefab(prop);
 		return prop;
 	}
 

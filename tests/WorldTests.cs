@@ -266,7 +266,11 @@ public class WorldTests
 		Play.Solid();
 		Play.Air(5, 0);
 		Play.Frames(0.5f);
-		Play.Water(5, 0, 12);
+		Play.Water(5, 0, 9);
+		Play.Frames(0.5f);
+		Assert.False(Play.Player.underwater);
+		Assert.Equal(1, PlayerControl.air);
+		Play.Water(5, 0, 1);
 		Play.Frames(1);
 		Assert.True(Play.Player.underwater);
 		Assert.InRange(PlayerControl.air, 0.85f, 0.9f);

@@ -77,7 +77,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public float volume = 1;
-		public bool isPlaying;
+		internal bool isPlaying;
 		float startTime;
 
 		/// <summary>Seconds since Play, while playing.</summary>
@@ -95,7 +95,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public float emissionRate;
-		public bool isPlaying;
+		internal bool isPlaying;
 
 		public void Play() { isPlaying = true; }
 	}

@@ -52,7 +52,7 @@ namespace UnityEngine
 			Host.objects.Add(this);
 		}
 
-		public bool activeInHierarchy
+		internal bool activeInHierarchy
 		{
 			get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
@@ -95,7 +95,7 @@ namespace UnityEngine
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		/// <summary>Calls the named method on each of the object's behaviours that has it.</summary>
-		public void SendMessage(string methodName, params object[] args)
+		internal void SendMessage(string methodName, params object[] args)
 		{
 			foreach (Component c in components.ToArray()) {
 				MethodInfo m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
