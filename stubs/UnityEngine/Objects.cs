@@ -22,8 +22,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			GameObject copy = Host.Instantiate((GameObject)original, position, rotation);
-			return copy;
+			return Host.Instantiate((GameObject)original, position, rotation);
 		}
 
 		/// <summary>Takes effect at the end of the frame.</summary>
