@@ -95,6 +95,7 @@ public class EnemyControl : MonoBehaviour
 		}
 		if (destroyed)
 		{
+			dead = true;
 			// The effect is placed relative to the enemy, then detached so it keeps playing after
 			// this object is deactivated.
 			bloodEffect.transform.parent = transform;

@@ -281,7 +281,7 @@ public class PlayerControl : MonoBehaviour {
 			// The boulder is only pushed after being held against it for boulderPushStartTime; the
 			// timer resets after each push attempt.
 			if (pushing && interactTile.boulder != null) {
-				moveVector.x = -moveSpeed * pushingBoulder * Time.deltaTime;
+				moveVector.x = moveSpeed * pushingBoulder * Time.deltaTime;
 				boulderPushTimer += Time.deltaTime;
 				if (boulderPushTimer > boulderPushStartTime) {
 					boulderPushTimer = 0;

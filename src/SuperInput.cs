@@ -156,8 +156,8 @@ public class SuperInput : MonoBehaviour {
 				bool allowJoystick = true;
 				if(!GameManager.dugFirstTile) {
 					// Before the first dig, a tap high on the screen cycles the touch mode and is
-					// not counted as a jump. The test compares y with 5/6 of the width.
-					if(touch.position.y > (Screen.width * 5f) / 6) {
+					// not counted as a jump. The test compares y with 5/6 of the height.
+					if(touch.position.y > (Screen.height * 5f) / 6) {
 						// The last enum value, Joystick, wraps back to DPadLarge, so cycling
 						// goes through all three modes.
 						if(touchMode == (TouchMode)((new System.Collections.Generic.List<string>(System.Enum.GetNames(typeof(TouchMode)))).Count - 1))

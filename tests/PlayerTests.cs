@@ -83,6 +83,9 @@ public class PlayerTests
 		SuperInput.touchMode = TouchMode.DPadLarge;
 		Play.Load(platform: RuntimePlatform.Android);
 		Assert.Equal(TouchMode.DPadSmall, SuperInput.touchMode);
+		Play.Load(platform: RuntimePlatform.Android, width: 800, height: 480);
+		Play.Press(new Vector2(300, 450));
+		Assert.Equal(TouchMode.Joystick, SuperInput.touchMode);
 	}
 
 	[Fact]
