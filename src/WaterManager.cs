@@ -149,7 +149,7 @@ public class WaterManager : MonoBehaviour
 				Flow(particle, tile);
 			Animate(particle);
 			
-			// Drawn just in front of the tiles, at z = -5.
+			// Drawn just in front of the tiles, at z = -5.5.
 			Vector3 drawPosition = new Vector3(particle.smoothPosition.x + Mathf.Sin(particle.wobbleTimer) * particle.wobbleAmplitude, particle.smoothPosition.y + Mathf.Sin(particle.wobbleTimer * 2) * particle.wobbleAmplitude, -5.5f);
 			Graphics.DrawMesh(particleMesh, Matrix4x4.TRS(drawPosition, Quaternion.identity, Vector3.one * particle.size), material, 0);
 		}
