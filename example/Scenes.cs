@@ -186,7 +186,7 @@ public static class Scenes
 		EnAn_getRandomTexture bush = Make("Bush", null, 1, 0.3f, 1).AddComponent<EnAn_getRandomTexture>();
 		bush.gameObject.AddComponent<Renderer>().material = new Material();
 		bush.texture = new Texture[] { new Texture(), new Texture(), new Texture() };
-		Make("Tree", null, 9, 1, 1).AddComponent<c>();
+		Make("Tree", null, 9, 1, 1).AddComponent<Billboard>();
 
 		GameManager manager = Make("Game Manager").AddComponent<GameManager>();
 		manager.horizontalTileCount = 10;

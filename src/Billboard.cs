@@ -1,11 +1,10 @@
 using UnityEngine;
 
 [System.Serializable]
-public class c :MonoBehaviour
+public class Billboard :MonoBehaviour
 {
 	public Camera lookAtCamera;
 	public bool lookOnlyOnAwake = false;
-	public c() {}
 	// Use this for initialization
 	public virtual void  Start ()
 	{
