@@ -4,7 +4,7 @@ using UnityEngine;
 public class Globals : MonoBehaviour {
 	
 	[System.NonSerialized]
-	public static Globals i;
+	public static Globals instance;
 	
 	[System.NonSerialized]
 	public static int score;
@@ -15,9 +15,9 @@ public class Globals : MonoBehaviour {
 	{
 		// The first instance persists across scene loads; copies in reloaded scenes destroy
 		// themselves.
-		if (i == null)
+		if (instance == null)
 		{
-			i = this;
+			instance = this;
 			DontDestroyOnLoad(gameObject);
 		}
 				

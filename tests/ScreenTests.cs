@@ -109,13 +109,13 @@ public class ScreenTests
 	public void TheScoreHolderOutlivesSceneLoadsAndLaterCopiesRemoveThemselves()
 	{
 		Play.Load();
-		Globals first = Globals.i;
+		Globals first = Globals.instance;
 		Assert.True(first);
 		Globals.score = 17;
 		Play.Load("ending");
 		Play.Load();
 		Play.Frames(0.1f);
-		Assert.Same(first, Globals.i);
+		Assert.Same(first, Globals.instance);
 		Assert.True(first);
 		Assert.Equal(17, Globals.score);
 		Assert.Single(Host.objects, g => g.name == "Global");
