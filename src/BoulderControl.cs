@@ -197,10 +197,10 @@ public class BoulderControl : MonoBehaviour {
 	public virtual void Update () {
 		if (state == BoulderState.Pushing) {
 			pushTimer += Time.deltaTime / pushTime;
-			float time = Mathf.Lerp (pushStart, position.x, pushCurve.Evaluate (pushTimer));
+			float slideX = Mathf.Lerp (pushStart, position.x, pushCurve.Evaluate (pushTimer));
 			
 			Vector3 pushPosition = transform.position;
-			pushPosition.x = time;
+			pushPosition.x = slideX;
 			transform.position = pushPosition;
 			
 			if (pushTimer > 1) {

@@ -30,18 +30,18 @@ public class EndingLightControl : MonoBehaviour
 		float lightStrength = 0f;
 		// Scales music time into flash cycles; with flashDuration 1, 3 seconds of music gives 3.5
 		// cycles before the drop and 7 after it.
-		float endTime = 1.166667f;
+		float beatsPerSecond = 1.166667f;
 		if ((dropTimer <= whenIsTheDrop))
 		{
 			lightStrength = 5f;
 			// The 0.2 second lead on music time fires flashes slightly ahead of the audio
 			// position.
-			flashTimer = (((musicPlayer.time + 0.2f) * endTime) / flashDuration);
+			flashTimer = (((musicPlayer.time + 0.2f) * beatsPerSecond) / flashDuration);
 		}
 		else
 		{
 			lightStrength = 12f;
-			flashTimer = (((((musicPlayer.time + 0.2f) * endTime) * 2f) / flashDuration));
+			flashTimer = (((((musicPlayer.time + 0.2f) * beatsPerSecond) * 2f) / flashDuration));
 		}
 		// Keep only the phase within the current cycle, 0 to 1.
 		flashTimer %= 1f;

@@ -443,10 +443,10 @@ public class GameManager : MonoBehaviour
 		for(int i=0; i<propPrefabs.Length; i++) {
 			pooledProps.Add(propPrefabs[i], new System.Collections.Generic.List<GameObject>());
 			for(int n=0; n<4; n++) {
-				GameObject prefab = (GameObject)Instantiate(propPrefabs[i]);
-				prefab.GetComponent<DestroyOnScrollOut>().myPrefab = propPrefabs[i];
-				prefab.SetActive(false);
-				pooledProps[propPrefabs[i]].Add(prefab);
+				GameObject prop = (GameObject)Instantiate(propPrefabs[i]);
+				prop.GetComponent<DestroyOnScrollOut>().myPrefab = propPrefabs[i];
+				prop.SetActive(false);
+				pooledProps[propPrefabs[i]].Add(prop);
 			}
 		}
 		

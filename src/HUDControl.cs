@@ -125,9 +125,9 @@ public class HUDControl : MonoBehaviour
 	{
 		float anim = 0f;
 		// Sizes scale from a 480-pixel-wide reference: at 960 pixels wide each bar is 512 by 32.
-		float barWidth = Screen.width / 480f;
+		float scale = Screen.width / 480f;
 		SetGuiAlpha(interfaceStrength);
-		Rect barArea = new Rect(10, 10, 256 * barWidth, 16 * barWidth);
+		Rect barArea = new Rect(10, 10, 256 * scale, 16 * scale);
 		// Caps the bars at 512 by 32 on wide screens.
 		if ((barArea.width > 512))
 		{
@@ -152,7 +152,7 @@ public class HUDControl : MonoBehaviour
 			hungerBackgroundStyle = hungerBarFlashingBackgroundStyle;
 		}
 		SetGuiAlpha(interfaceStrength);
-		Rect hungerBarArea = new Rect(10, 10 + 20 * barWidth, 256 * barWidth, 16 * barWidth);
+		Rect hungerBarArea = new Rect(10, 10 + 20 * scale, 256 * scale, 16 * scale);
 		if ((hungerBarArea.width > 512))
 		{
 			hungerBarArea.width = 512;
@@ -174,7 +174,7 @@ public class HUDControl : MonoBehaviour
 			airBackgroundStyle = airBarFlashingBackgroundStyle;
 		}
 		SetGuiAlpha(interfaceStrength);
-		Rect airBarArea = new Rect(10, 10 + 40 * barWidth, 256 * barWidth, 16 * barWidth);
+		Rect airBarArea = new Rect(10, 10 + 40 * scale, 256 * scale, 16 * scale);
 		if ((airBarArea.width > 512))
 		{
 			airBarArea.width = 512;
@@ -191,32 +191,32 @@ public class HUDControl : MonoBehaviour
 		GUI.Box(airBarArea, string.Empty, airBarStyle);
 		GUI.EndGroup();
 		SetGuiAlpha(interfaceStrength);
-		coinStyle.fontSize = ((int)(coinSize * barWidth));
+		coinStyle.fontSize = ((int)(coinSize * scale));
 		// Text under 2 pixels isn't drawn; the shadow copy goes 2 scaled pixels down and right,
 		// drawn before the main text.
 		if ((coinStyle.fontSize >= 2))
 		{
 			coinStyle.normal.textColor = Color.Lerp(coinShadowColor, Color.white, coinFlash);
 			coinStyle.padding.right = 10;
-			GUI.Box(new Rect(Screen.width * 0.5f + 2 * barWidth, 2 * barWidth, Screen.width * 0.5f, Screen.height * 0.1f), "$" + PlayerControl.coins, coinStyle);
+			GUI.Box(new Rect(Screen.width * 0.5f + 2 * scale, 2 * scale, Screen.width * 0.5f, Screen.height * 0.1f), "$" + PlayerControl.coins, coinStyle);
 			coinStyle.normal.textColor = Color.Lerp(coinColor, Color.white, coinFlash);
 			GUI.Box(new Rect(Screen.width * 0.5f, 0, Screen.width * 0.5f, Screen.height * 0.1f), "$" + PlayerControl.coins, coinStyle);
 			// Depth is twice the tile row, clamped to 0 to 666 metres.
 			string depthString = (Mathf.RoundToInt(Mathf.Clamp(PlayerControl.instance.position.y * 2, 0, 666)) + "m");
 			coinStyle.normal.textColor = depthShadowColor;
 			coinStyle.padding.right = 10;
-			GUI.Box(new Rect(Screen.width * 0.5f + 2 * barWidth, Screen.height * 0.1f + 2 * barWidth, Screen.width * 0.5f, Screen.height * 0.1f), depthString, coinStyle);
+			GUI.Box(new Rect(Screen.width * 0.5f + 2 * scale, Screen.height * 0.1f + 2 * scale, Screen.width * 0.5f, Screen.height * 0.1f), depthString, coinStyle);
 			coinStyle.normal.textColor = depthColor;
 			GUI.Box(new Rect(Screen.width * 0.5f, Screen.height * 0.1f, Screen.width * 0.5f, Screen.height * 0.1f), depthString, coinStyle);
 		}
-		airStyle.fontSize = ((int)(airSize * barWidth));
+		airStyle.fontSize = ((int)(airSize * scale));
 		// The air marker fades in under water and flashes with airFlashTimer; its shadow goes 2
 		// scaled pixels down and right, as the coin readout's does.
 		if ((airStyle.fontSize >= 2))
 		{
 			SetGuiAlpha(airFadeTimer * (0.6f + 0.4f * Mathf.Sin(airFlashTimer)));
 			airStyle.normal.textColor = airShadowColor;
-			GUI.Box(new Rect(airPos.x - 1 + 2 * barWidth, airPos.y - 1 + 2 * barWidth, 2, 2), "AIR", airStyle);
+			GUI.Box(new Rect(airPos.x - 1 + 2 * scale, airPos.y - 1 + 2 * scale, 2, 2), "AIR", airStyle);
 			airStyle.normal.textColor = airColor;
 			GUI.Box(new Rect(airPos.x - 1, airPos.y - 1, 2, 2), "AIR", airStyle);
 		}
@@ -234,12 +234,12 @@ public class HUDControl : MonoBehaviour
 			if (PlayerControl.purgatory)
 			{
 				message = "YOU\nNEED\n$50!\n\n- PURGATORY -";
-				gameOverStyle.fontSize = ((int)(purgatorySize * barWidth));
+				gameOverStyle.fontSize = ((int)(purgatorySize * scale));
 			}
 			else
 			{
 				message = "GAME OVER";
-				gameOverStyle.fontSize = ((int)(gameOverSize * barWidth));
+				gameOverStyle.fontSize = ((int)(gameOverSize * scale));
 			}
 			// A 2 by 2 rect at screen centre; the style is expected to let the text overflow
 			// around this point.
