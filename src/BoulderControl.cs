@@ -32,7 +32,7 @@ public class BoulderControl : MonoBehaviour {
 	/// </summary>
 	public virtual void SetupTile (bool displaceWater) {
 		Tile tile = GameManager.GetTileAtPosition (position);
-		Vector3 checkPos = (Vector3)PlayerControl.instance.position;
+		Vector3 checkPos = PlayerControl.instance.position;
 		if (Mathf.Floor (checkPos.x) == tilePosition.x && Mathf.Floor (checkPos.y) == tilePosition.y) PlayerControl.instance.position = position - Vector3.up;
 		myTile = tile;
 		if (myTile != null) {

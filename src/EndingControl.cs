@@ -27,7 +27,7 @@ public class EndingControl : MonoBehaviour
 	public virtual void Awake()
 	{
 		GameObject globalObject = GameObject.Find("Global");
-		globalScript = ((Globals)globalObject.GetComponent(typeof(Globals)));
+		globalScript = globalObject.GetComponent<Globals>();
 		facebook = GameObject.Find("FacebookStuff");
 		Component facebookComponent = facebook.GetComponent("FacebookMediator");
 	}
@@ -42,11 +42,11 @@ public class EndingControl : MonoBehaviour
 		{
 			if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
 			{
-				if (((GUIElement)facebookButton.GetComponent(typeof(GUITexture))).HitTest(Input.GetTouch(0).position))
+				if (facebookButton.GetComponent<GUITexture>().HitTest(Input.GetTouch(0).position))
 				{
 					facebook.GetComponent("FacebookMediator").SendMessage("ShareScore");
 				}
-				if (((GUIElement)retryButton).HitTest(Input.GetTouch(0).position))
+				if (retryButton.HitTest(Input.GetTouch(0).position))
 				{
 					TransitionControl.LoadLevel("game");
 				}
@@ -56,11 +56,11 @@ public class EndingControl : MonoBehaviour
 		{
 			if (Input.GetMouseButtonDown(0))
 			{
-				if (((GUIElement)facebookButton.GetComponent(typeof(GUITexture))).HitTest(Input.mousePosition))
+				if (facebookButton.GetComponent<GUITexture>().HitTest(Input.mousePosition))
 				{
 					facebook.GetComponent("FacebookMediator").SendMessage("ShareScore");
 				}
-				if (((GUIElement)retryButton).HitTest(Input.mousePosition))
+				if (retryButton.HitTest(Input.mousePosition))
 				{
 					TransitionControl.LoadLevel("game");
 				}

@@ -102,11 +102,11 @@ public class EnemyControl : MonoBehaviour
 			bloodEffect.transform.localPosition = bloodPosition;
 			bloodEffect.transform.parent = null;
 			bloodEffect.Play();
-			AudioSource deathSound = ((AudioSource)GameManager.instance.enemyDieSounds[UnityEngine.Random.Range(0, GameManager.instance.enemyDieSounds.Length)]);
+			AudioSource deathSound = GameManager.instance.enemyDieSounds[Random.Range(0, GameManager.instance.enemyDieSounds.Length)];
 			deathSound.transform.position = transform.position;
 			deathSound.Play();
 			gameObject.SetActive(false);
-			((System.Collections.Generic.List<GameObject>)GameManager.pooledProps[((DestroyOnScrollOut)GetComponent(typeof(DestroyOnScrollOut))).myPrefab]).Add(gameObject);
+			GameManager.pooledProps[GetComponent<DestroyOnScrollOut>().myPrefab].Add(gameObject);
 		}
 	}
 	

@@ -433,7 +433,7 @@ public class GameManager : MonoBehaviour
 		shake = 0;
 		
 		// The player is made before the first PositionCamera, which reads cPlayer.
-		cPlayer = ((GameObject)Instantiate(playerPrefab)).GetComponent(typeof(PlayerControl)) as PlayerControl;
+		cPlayer = ((GameObject)Instantiate(playerPrefab)).GetComponent<PlayerControl>();
 		currentMap = new System.Collections.Generic.List<System.Collections.Generic.List<Tile>>();
 
         SetupPooledTiles();

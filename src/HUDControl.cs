@@ -69,7 +69,7 @@ public class HUDControl : MonoBehaviour
 		// Pushes the marker toward the screen centre: it gets +1 at the left edge and -1 at the
 		// right edge of the tile row.
 		airDisplacement.x += (GameManager.instance.horizontalTileCount * 0.5f - PlayerControl.instance.transform.position.x) / (GameManager.instance.horizontalTileCount * 0.5f);
-		Vector2 airScreenPos = ((Vector2)Camera.main.WorldToScreenPoint(PlayerControl.instance.transform.position + airDisplacement));
+		Vector2 airScreenPos = Camera.main.WorldToScreenPoint(PlayerControl.instance.transform.position + airDisplacement);
 		// GUI coordinates run top-down, screen coordinates bottom-up.
 		airScreenPos.y = (Screen.height - airScreenPos.y);
 		airPos = Vector2.Lerp(airPos, airScreenPos, 6f * Time.deltaTime);

@@ -40,7 +40,7 @@ public class PickupControl : MonoBehaviour {
 				
 				gameObject.SetActive (false);
 				// Returns the object to the pool for its prefab instead of destroying it.
-				GameManager.pooledProps[((DestroyOnScrollOut)GetComponent (typeof(DestroyOnScrollOut))).myPrefab].Add (gameObject);
+				GameManager.pooledProps[GetComponent<DestroyOnScrollOut> ().myPrefab].Add (gameObject);
 			}
 		}
 	}

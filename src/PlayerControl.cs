@@ -222,7 +222,7 @@ public class PlayerControl : MonoBehaviour {
 		if (standingCountdown < fallingJumpTimeAllowance) {
 			bool pushing = false;
 			if (SuperInput.GetKey (KeyCode.DownArrow)) {
-				checkTile = GameManager.GetTileAtPosition ((Vector3)(position + Vector2.up));
+				checkTile = GameManager.GetTileAtPosition (position + Vector2.up);
 				if (checkTile != null) {
 					if (checkTile.type == TileType.Dirt) {
 						digging = true;
@@ -248,7 +248,7 @@ public class PlayerControl : MonoBehaviour {
 				if (SuperInput.GetKey (KeyCode.LeftArrow)) moveDir = -1;
 				else if (SuperInput.GetKey (KeyCode.RightArrow)) moveDir = 1;
 				
-				checkTile = GameManager.GetTileAtPosition ((Vector3)(position + (Vector2.right * moveDir)));
+				checkTile = GameManager.GetTileAtPosition (position + (Vector2.right * moveDir));
 				if (checkTile != null) {
 					switch (checkTile.type) {
 						case TileType.Dirt:
@@ -328,7 +328,7 @@ public class PlayerControl : MonoBehaviour {
 		checkPos = position + (Vector2.up * height * dir) + (Vector2.right * width);
 		
 		checkPos.y += moveVector.y;
-		TileType verticalHit = GameManager.GetTypeAtPosition ((Vector3)checkPos);
+		TileType verticalHit = GameManager.GetTypeAtPosition (checkPos);
 		
 		if (verticalHit != TileType.Air) {
 			// Snaps to the tile edge; the 1.001 factor keeps the box just off the boundary so the
@@ -340,7 +340,7 @@ public class PlayerControl : MonoBehaviour {
 		else {
 			checkPos.x -= width * 2;
 			
-			verticalHit = GameManager.GetTypeAtPosition ((Vector3)checkPos);
+			verticalHit = GameManager.GetTypeAtPosition (checkPos);
 			if (verticalHit != TileType.Air) {
 				position.y = Mathf.Floor (checkPos.y) - (height * dir * 1.001f);
 				if (dir == -1) position.y++;
@@ -385,7 +385,7 @@ public class PlayerControl : MonoBehaviour {
 		
 		checkPos.y += moveVector.y;
 		checkPos.x += moveVector.x;
-		TileType horizontalHit = GameManager.GetTypeAtPosition ((Vector3)checkPos);
+		TileType horizontalHit = GameManager.GetTypeAtPosition (checkPos);
 		
 		if (horizontalHit != TileType.Air) {
 			position.x = Mathf.Floor (checkPos.x) - (width * dir * 1.001f);
@@ -395,7 +395,7 @@ public class PlayerControl : MonoBehaviour {
 		else {
 			checkPos.y -= height * 2;
 			
-			horizontalHit = GameManager.GetTypeAtPosition ((Vector3)checkPos);
+			horizontalHit = GameManager.GetTypeAtPosition (checkPos);
 			if (horizontalHit != TileType.Air) {
 				position.x = Mathf.Floor (checkPos.x) - (width * dir * 1.001f);
 				if (dir == -1) position.x++;
@@ -462,7 +462,7 @@ public class PlayerControl : MonoBehaviour {
 		if (sideDigging != 0 || digging) hunger -= Time.deltaTime / diggingStarveTime;
 		
 		underwater = false;
-		standingTile = GameManager.GetTileAtPosition ((Vector3)position);
+		standingTile = GameManager.GetTileAtPosition (position);
 		if (standingTile != null) {
 			if (GameManager.lavaMode) {
 				if (standingTile.waterParticles.Count > 1 && WaterManager.switchedToLava) health -= lavaDPS * Time.deltaTime;
@@ -494,7 +494,7 @@ public class PlayerControl : MonoBehaviour {
 			health -= drowningDPS * Time.deltaTime;
 		}
 		
-		posForPhysicsCheck = (Vector3)position;
+		posForPhysicsCheck = position;
 		// Tile y grows downward while world y grows upward, hence the negation before raycasting
 		// into layer mask 256.
 		posForPhysicsCheck.y = -posForPhysicsCheck.y;

@@ -27,7 +27,7 @@ public class WaterParticle
 	/// </summary>
 	public virtual void  Init ()
 	{
-		position = (Vector2)Utilities.TileToWorld(tile.x, tile.y);
+		position = Utilities.TileToWorld(tile.x, tile.y);
 		smoothPosition = position;
 		wobbleTimer = Random.Range(0f, 2 * Mathf.PI);
 		wobbleAmplitude = Random.Range(0.05f, 0.15f);
