@@ -26,10 +26,8 @@ public class EndingControl : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		GameObject globalObject = GameObject.Find("Global");
-		globalScript = globalObject.GetComponent<Globals>();
+		globalScript = GameObject.Find("Global").GetComponent<Globals>();
 		facebook = GameObject.Find("FacebookStuff");
-		Component facebookComponent = facebook.GetComponent("FacebookMediator");
 	}
 	
 	public virtual void Update()

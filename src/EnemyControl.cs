@@ -126,8 +126,7 @@ public class EnemyControl : MonoBehaviour
 		dead = false;
 		position = transform.position;
 		position.y = -position.y;
-		EnemyType enemyType = type;
-		switch (enemyType)
+		switch (type)
 		{
 			case EnemyType.Bat:
 				moveDir = Vector3.zero;
@@ -240,17 +239,15 @@ public class EnemyControl : MonoBehaviour
 		if ((position.x > GameManager.instance.horizontalTileCount))
 		{
 			position.x -= GameManager.instance.horizontalTileCount;
-			float wrappedX = (transform.position.x - GameManager.instance.horizontalTileCount);
 			Vector3 wrappedPosition = transform.position;
-			wrappedPosition.x = wrappedX;
+			wrappedPosition.x -= GameManager.instance.horizontalTileCount;
 			transform.position = wrappedPosition;
 		}
 		if ((position.x < 0))
 		{
 			position.x += GameManager.instance.horizontalTileCount;
-			float wrappedX = (transform.position.x + GameManager.instance.horizontalTileCount);
 			Vector3 wrappedPosition = transform.position;
-			wrappedPosition.x = wrappedX;
+			wrappedPosition.x += GameManager.instance.horizontalTileCount;
 			transform.position = wrappedPosition;
 		}
 		position.z = 0;
@@ -259,9 +256,8 @@ public class EnemyControl : MonoBehaviour
 		// Only x is smoothed; y is then set straight to the target so vertical motion never lags
 		// the grid collision.
 		transform.position = Vector3.Lerp(transform.position, targetPosition, moveSmooth * Time.deltaTime);
-		float targetY = targetPosition.y;
 		Vector3 snappedPosition = transform.position;
-		snappedPosition.y = targetY;
+		snappedPosition.y = targetPosition.y;
 		transform.position = snappedPosition;
 		CheckForDamage();
 		CheckForPlayerHit();

@@ -220,16 +220,14 @@ public class HUDControl : MonoBehaviour
 			airStyle.normal.textColor = airColor;
 			GUI.Box(new Rect(airPos.x - 1, airPos.y - 1, 2, 2), "AIR", airStyle);
 		}
-		float menuStrength = 1f;
-		SetGuiAlpha(menuStrength);
+		SetGuiAlpha(1f);
 		if ((gameOverTimer > 0))
 		{
 			anim = gameOverTimer;
 			// Smoothstep eases the fade in and out: a timer at 0.5 gives 0.5, at 0.25 gives about
 			// 0.16.
 			anim = 3f * anim * anim - 2f * anim * anim * anim;
-			float strength = anim;
-			SetGuiAlpha(strength);
+			SetGuiAlpha(anim);
 			string message = null;
 			if (PlayerControl.purgatory)
 			{
@@ -244,8 +242,7 @@ public class HUDControl : MonoBehaviour
 			// A 2 by 2 rect at screen centre; the style is expected to let the text overflow
 			// around this point.
 			GUI.Box(new Rect(Screen.width / 2 - 1, Screen.height / 2 - 1, 2, 2), message, gameOverStyle);
-			strength = 1f;
-			SetGuiAlpha(strength);
+			SetGuiAlpha(1f);
 		}
 	}
 	

@@ -117,12 +117,10 @@ public class MainMenuControl : MonoBehaviour
 						instructionsStyle.normal.textColor = instructionsColor;
 						GUI.Box (new Rect (titlePos.x - 1 * scale, titlePos.y - 1 * scale, 2 * scale, 2 * scale), dpadMoveKeys, instructionsStyle);
 
-						float calcImageFade = 1.0f;
-
 						// Reset the GUI alpha to full so later GUI drawing this frame is not
 						// faded.
 						color = GUI.color;
-						color.a = calcImageFade;
+						color.a = 1.0f;
 						GUI.color = color;
 						// The logo is a GUITexture outside OnGUI, so its alpha is set separately
 						// to match the title.

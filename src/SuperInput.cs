@@ -160,7 +160,7 @@ public class SuperInput : MonoBehaviour {
 					if(touch.position.y > (Screen.height * 5f) / 6) {
 						// The last enum value, Joystick, wraps back to DPadLarge, so cycling
 						// goes through all three modes.
-						if(touchMode == (TouchMode)((new System.Collections.Generic.List<string>(System.Enum.GetNames(typeof(TouchMode)))).Count - 1))
+						if(touchMode == (TouchMode)(System.Enum.GetNames(typeof(TouchMode)).Length - 1))
 							touchMode = TouchMode.DPadLarge;
 						else
 							touchMode = (TouchMode)((int)touchMode + 1);
