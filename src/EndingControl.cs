@@ -33,10 +33,10 @@ public class EndingControl : MonoBehaviour
 	public virtual void Update()
 	{
 		// Rebuilt every frame, so the score shown is always the current Globals.score.
-		finishText.text = ("You made it to hell with:\n $" + Globals.score + "!");
+		finishText.text = "You made it to hell with:\n $" + Globals.score + "!";
 		// Mobile builds read the first touch, and other platforms the left mouse button, so a
 		// press is read from only one source per frame.
-		if (((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer)))
+		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
 		{
 			if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
 			{
@@ -72,7 +72,7 @@ public class EndingControl : MonoBehaviour
 		}
 		// Volume is the inverse of the transition: 0 transition gives full volume, 1 gives
 		// silence, so audio fades out along with a level change.
-		AudioListener.volume = (1f - TransitionControl.transitionValue);
+		AudioListener.volume = 1f - TransitionControl.transitionValue;
 		endingTimer += Time.deltaTime;
 	}
 	

@@ -33,11 +33,11 @@ public class EnemyControl : MonoBehaviour
 	private Vector3 bloodPosition = new Vector3();
 	public virtual void CheckForPlayerHit()
 	{
-		if ((!PlayerControl.dead && !dead))
+		if (!PlayerControl.dead && !dead)
 		{
 			// Uses only x and y through the Vector2 cast, so depth offset never blocks a hit;
 			// damage is per second, scaled by frame time.
-			if (!(((Vector2)(PlayerControl.instance.transform.position - transform.position)).sqrMagnitude >= hitDist * hitDist))
+			if (((Vector2)(PlayerControl.instance.transform.position - transform.position)).sqrMagnitude < hitDist * hitDist)
 			{
 				PlayerControl.health -= damagePerSecond * Time.deltaTime;
 			}
@@ -48,7 +48,7 @@ public class EnemyControl : MonoBehaviour
 	{
 		Tile tileAtPosition = GameManager.GetTileAtPosition(position);
 		bool destroyed = false;
-		if ((tileAtPosition != null))
+		if (tileAtPosition != null)
 		{
 			if (!GameManager.lavaMode)
 			{
@@ -57,7 +57,7 @@ public class EnemyControl : MonoBehaviour
 					// Grows by 1 per drownTime seconds submerged; death comes once it passes 1,
 					// and leaving the water resets it to 0.
 					drownTimer += Time.deltaTime / drownTime;
-					if ((drownTimer > 1f))
+					if (drownTimer > 1f)
 					{
 						destroyed = true;
 					}
@@ -74,7 +74,7 @@ public class EnemyControl : MonoBehaviour
 				if (tileAtPosition.waterParticles.Count > 1)
 				{
 					drownTimer += Time.deltaTime * 2 / drownTime;
-					if ((drownTimer > 1f))
+					if (drownTimer > 1f)
 					{
 						destroyed = true;
 					}
@@ -84,7 +84,7 @@ public class EnemyControl : MonoBehaviour
 					drownTimer = 0;
 				}
 			}
-			if ((tileAtPosition.type == TileType.Boulder))
+			if (tileAtPosition.type == TileType.Boulder)
 			{
 				destroyed = true;
 			}
@@ -133,18 +133,18 @@ public class EnemyControl : MonoBehaviour
 				position.x += Random.Range(-0.4f, 0.4f);
 				position.y += Random.Range(-0.4f, 0.4f);
 				// Picks -1 or +1, since the integer Range excludes the upper bound of 2.
-				moveDir.x = (-1 + Random.Range(0, 2) * 2);
-				moveDir.y = (-1 + Random.Range(0, 2) * 2);
+				moveDir.x = -1 + Random.Range(0, 2) * 2;
+				moveDir.y = -1 + Random.Range(0, 2) * 2;
 				break;
 			case EnemyType.Worm:
 				moveDir = Vector3.zero;
 				position.x += Random.Range(-0.3f, 0.3f);
-				moveDir.x = (-1 + Random.Range(0, 2) * 2);
+				moveDir.x = -1 + Random.Range(0, 2) * 2;
 				break;
 			case EnemyType.Spider:
 				moveDir = Vector3.zero;
 				position.x += Random.Range(-0.3f, 0.3f);
-				moveDir.x = (-1 + Random.Range(0, 2) * 2);
+				moveDir.x = -1 + Random.Range(0, 2) * 2;
 				break;
 		}
 	}
@@ -161,7 +161,7 @@ public class EnemyControl : MonoBehaviour
 				type = GameManager.GetTypeAtPosition(position + (Vector3.right * moveDir.x) * moveSpeed * Time.deltaTime);
 				if (type == TileType.Air)
 				{
-					position.x += (moveDir.x * moveSpeed * Time.deltaTime);
+					position.x += moveDir.x * moveSpeed * Time.deltaTime;
 				}
 				else
 				{
@@ -170,7 +170,7 @@ public class EnemyControl : MonoBehaviour
 				type = GameManager.GetTypeAtPosition(position + (Vector3.up * moveDir.y) * moveSpeed * Time.deltaTime);
 				if (type == TileType.Air)
 				{
-					position.y += (moveDir.y * moveSpeed * Time.deltaTime);
+					position.y += moveDir.y * moveSpeed * Time.deltaTime;
 				}
 				else
 				{
@@ -200,13 +200,13 @@ public class EnemyControl : MonoBehaviour
 					{
 						// Landing snaps the feet onto the top of the solid tile below,
 						// heightFromFloor above it.
-						position.y = (Mathf.Floor(position.y) + 1f - heightFromFloor);
+						position.y = Mathf.Floor(position.y) + 1f - heightFromFloor;
 						standing = true;
 					}
 					yVelocity = 0;
 					// Ahead and below the feet: if that is air there's a ledge, so the walker
 					// turns instead of stepping off.
-					Vector3 newPosX = (position + (Vector3.right * 0.2f * Mathf.Sign(moveDir.x)));
+					Vector3 newPosX = position + (Vector3.right * 0.2f * Mathf.Sign(moveDir.x));
 					newPosX += Vector3.right * moveDir.x * moveSpeed * Time.deltaTime;
 					newPosX += Vector3.up * (heightFromFloor + 0.1f);
 					type = GameManager.GetTypeAtPosition(newPosX);
@@ -218,7 +218,7 @@ public class EnemyControl : MonoBehaviour
 					{
 						// The same point at body height: a solid tile there is a wall, which also
 						// turns the walker around.
-						Vector3 newPosY = (position + (Vector3.right * 0.2f * Mathf.Sign(moveDir.x)));
+						Vector3 newPosY = position + (Vector3.right * 0.2f * Mathf.Sign(moveDir.x));
 						newPosY += Vector3.right * moveDir.x * moveSpeed * Time.deltaTime;
 						type = GameManager.GetTypeAtPosition(newPosY);
 						if (type == TileType.Air)
@@ -236,14 +236,14 @@ public class EnemyControl : MonoBehaviour
 		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, -90f * Mathf.Sign(moveDir.x), 0), turnSmooth * Time.deltaTime);
 		// The world wraps horizontally; the transform is moved by the same width so the smoothing
 		// lerp doesn't sweep across the screen.
-		if ((position.x > GameManager.instance.horizontalTileCount))
+		if (position.x > GameManager.instance.horizontalTileCount)
 		{
 			position.x -= GameManager.instance.horizontalTileCount;
 			Vector3 wrappedPosition = transform.position;
 			wrappedPosition.x -= GameManager.instance.horizontalTileCount;
 			transform.position = wrappedPosition;
 		}
-		if ((position.x < 0))
+		if (position.x < 0)
 		{
 			position.x += GameManager.instance.horizontalTileCount;
 			Vector3 wrappedPosition = transform.position;

@@ -51,7 +51,7 @@ public class HUDControl : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		if ((PlayerControl.instance.underwater && !PlayerControl.dead))
+		if (PlayerControl.instance.underwater && !PlayerControl.dead)
 		{
 			airFadeTimer += Time.deltaTime / airFadeTime;
 		}
@@ -62,16 +62,16 @@ public class HUDControl : MonoBehaviour
 		airFadeTimer = Mathf.Clamp01(airFadeTimer);
 		// The air icon flashes faster as air runs low: full air gives minAirFlashSpeed, empty
 		// gives maxAirFlashSpeed.
-		airFlashTimer += (Mathf.Lerp(maxAirFlashSpeed, minAirFlashSpeed, Mathf.Pow(PlayerControl.air, 1.5f))) * Time.deltaTime;
+		airFlashTimer += Mathf.Lerp(maxAirFlashSpeed, minAirFlashSpeed, Mathf.Pow(PlayerControl.air, 1.5f)) * Time.deltaTime;
 		// Kept within one sine period so the timer can't grow without bound.
 		airFlashTimer %= Mathf.PI * 2;
-		Vector3 airDisplacement = (Vector3.up * 0.8f);
+		Vector3 airDisplacement = Vector3.up * 0.8f;
 		// Pushes the marker toward the screen centre: it gets +1 at the left edge and -1 at the
 		// right edge of the tile row.
 		airDisplacement.x += (GameManager.instance.horizontalTileCount * 0.5f - PlayerControl.instance.transform.position.x) / (GameManager.instance.horizontalTileCount * 0.5f);
 		Vector2 airScreenPos = Camera.main.WorldToScreenPoint(PlayerControl.instance.transform.position + airDisplacement);
 		// GUI coordinates run top-down, screen coordinates bottom-up.
-		airScreenPos.y = (Screen.height - airScreenPos.y);
+		airScreenPos.y = Screen.height - airScreenPos.y;
 		airPos = Vector2.Lerp(airPos, airScreenPos, 6f * Time.deltaTime);
 		if (!PlayerControl.dead)
 		{
@@ -86,13 +86,13 @@ public class HUDControl : MonoBehaviour
 			airValue = Mathf.Lerp(airValue, 0, damageSmooth * Time.deltaTime);
 		}
 		// Snaps the lerp tail to exactly 0 at full health so the bar shows no sliver of damage.
-		if ((damageValue < 0.01f && PlayerControl.health >= 1f))
+		if (damageValue < 0.01f && PlayerControl.health >= 1f)
 		{
 			damageValue = 0;
 		}
 		// Any rise in coins restarts the flash; the value is then cleared over coinFlashDuration
 		// seconds.
-		if ((oldCoins < PlayerControl.coins))
+		if (oldCoins < PlayerControl.coins)
 		{
 			coinFlash = 1f;
 		}
@@ -107,7 +107,7 @@ public class HUDControl : MonoBehaviour
 			interfaceStrength += Time.deltaTime / interfaceFadeInTime;
 			interfaceStrength = Mathf.Clamp01(interfaceStrength);
 		}
-		if ((PlayerControl.fullyDead || PlayerControl.purgatory))
+		if (PlayerControl.fullyDead || PlayerControl.purgatory)
 		{
 			gameOverTimer += Time.deltaTime;
 			gameOverTimer = Mathf.Clamp01(gameOverTimer);
@@ -129,7 +129,7 @@ public class HUDControl : MonoBehaviour
 		SetGuiAlpha(interfaceStrength);
 		Rect barArea = new Rect(10, 10, 256 * scale, 16 * scale);
 		// Caps the bars at 512 by 32 on wide screens.
-		if ((barArea.width > 512))
+		if (barArea.width > 512)
 		{
 			barArea.width = 512;
 			barArea.height = 32;
@@ -147,13 +147,13 @@ public class HUDControl : MonoBehaviour
 		GUI.EndGroup();
 		GUIStyle hungerBackgroundStyle = hungerBarBackgroundStyle;
 		// Below 10% the background flickers at random, on about 30% of frames.
-		if ((PlayerControl.hunger < 0.1f && !PlayerControl.dead && Random.value < 0.3f))
+		if (PlayerControl.hunger < 0.1f && !PlayerControl.dead && Random.value < 0.3f)
 		{
 			hungerBackgroundStyle = hungerBarFlashingBackgroundStyle;
 		}
 		SetGuiAlpha(interfaceStrength);
 		Rect hungerBarArea = new Rect(10, 10 + 20 * scale, 256 * scale, 16 * scale);
-		if ((hungerBarArea.width > 512))
+		if (hungerBarArea.width > 512)
 		{
 			hungerBarArea.width = 512;
 			hungerBarArea.height = 32;
@@ -169,13 +169,13 @@ public class HUDControl : MonoBehaviour
 		GUI.Box(hungerBarArea, string.Empty, hungerBarStyle);
 		GUI.EndGroup();
 		GUIStyle airBackgroundStyle = airBarBackgroundStyle;
-		if ((PlayerControl.air < 0.1f && !PlayerControl.dead && Random.value < 0.3f))
+		if (PlayerControl.air < 0.1f && !PlayerControl.dead && Random.value < 0.3f)
 		{
 			airBackgroundStyle = airBarFlashingBackgroundStyle;
 		}
 		SetGuiAlpha(interfaceStrength);
 		Rect airBarArea = new Rect(10, 10 + 40 * scale, 256 * scale, 16 * scale);
-		if ((airBarArea.width > 512))
+		if (airBarArea.width > 512)
 		{
 			airBarArea.width = 512;
 			airBarArea.height = 32;
@@ -191,10 +191,10 @@ public class HUDControl : MonoBehaviour
 		GUI.Box(airBarArea, string.Empty, airBarStyle);
 		GUI.EndGroup();
 		SetGuiAlpha(interfaceStrength);
-		coinStyle.fontSize = ((int)(coinSize * scale));
+		coinStyle.fontSize = (int)(coinSize * scale);
 		// Text under 2 pixels isn't drawn; the shadow copy goes 2 scaled pixels down and right,
 		// drawn before the main text.
-		if ((coinStyle.fontSize >= 2))
+		if (coinStyle.fontSize >= 2)
 		{
 			coinStyle.normal.textColor = Color.Lerp(coinShadowColor, Color.white, coinFlash);
 			coinStyle.padding.right = 10;
@@ -202,17 +202,17 @@ public class HUDControl : MonoBehaviour
 			coinStyle.normal.textColor = Color.Lerp(coinColor, Color.white, coinFlash);
 			GUI.Box(new Rect(Screen.width * 0.5f, 0, Screen.width * 0.5f, Screen.height * 0.1f), "$" + PlayerControl.coins, coinStyle);
 			// Depth is twice the tile row, clamped to 0 to 666 metres.
-			string depthString = (Mathf.RoundToInt(Mathf.Clamp(PlayerControl.instance.position.y * 2, 0, 666)) + "m");
+			string depthString = Mathf.RoundToInt(Mathf.Clamp(PlayerControl.instance.position.y * 2, 0, 666)) + "m";
 			coinStyle.normal.textColor = depthShadowColor;
 			coinStyle.padding.right = 10;
 			GUI.Box(new Rect(Screen.width * 0.5f + 2 * scale, Screen.height * 0.1f + 2 * scale, Screen.width * 0.5f, Screen.height * 0.1f), depthString, coinStyle);
 			coinStyle.normal.textColor = depthColor;
 			GUI.Box(new Rect(Screen.width * 0.5f, Screen.height * 0.1f, Screen.width * 0.5f, Screen.height * 0.1f), depthString, coinStyle);
 		}
-		airStyle.fontSize = ((int)(airSize * scale));
+		airStyle.fontSize = (int)(airSize * scale);
 		// The air marker fades in under water and flashes with airFlashTimer; its shadow goes 2
 		// scaled pixels down and right, as the coin readout's does.
-		if ((airStyle.fontSize >= 2))
+		if (airStyle.fontSize >= 2)
 		{
 			SetGuiAlpha(airFadeTimer * (0.6f + 0.4f * Mathf.Sin(airFlashTimer)));
 			airStyle.normal.textColor = airShadowColor;
@@ -221,7 +221,7 @@ public class HUDControl : MonoBehaviour
 			GUI.Box(new Rect(airPos.x - 1, airPos.y - 1, 2, 2), "AIR", airStyle);
 		}
 		SetGuiAlpha(1f);
-		if ((gameOverTimer > 0))
+		if (gameOverTimer > 0)
 		{
 			anim = gameOverTimer;
 			// Smoothstep eases the fade in and out: a timer at 0.5 gives 0.5, at 0.25 gives about
@@ -232,12 +232,12 @@ public class HUDControl : MonoBehaviour
 			if (PlayerControl.purgatory)
 			{
 				message = "YOU\nNEED\n$50!\n\n- PURGATORY -";
-				gameOverStyle.fontSize = ((int)(purgatorySize * scale));
+				gameOverStyle.fontSize = (int)(purgatorySize * scale);
 			}
 			else
 			{
 				message = "GAME OVER";
-				gameOverStyle.fontSize = ((int)(gameOverSize * scale));
+				gameOverStyle.fontSize = (int)(gameOverSize * scale);
 			}
 			// A 2 by 2 rect at screen centre; the style is expected to let the text overflow
 			// around this point.

@@ -35,14 +35,14 @@ public class TransitionControl : MonoBehaviour
 	{
 		if (targetScene == string.Empty) {
 			transitionValue -= Time.deltaTime / transitionDuration;
-			if (!(transitionValue >= 0)) {
+			if (transitionValue < 0) {
 				transitionValue = 0;
 			}
 		} else {
 			transitionValue += Time.deltaTime / transitionDuration;
 			// The 0.1 past full opacity keeps the screen fully covered for a moment before the
 			// load.
-			if (!(transitionValue <= 1.1f)) {
+			if (transitionValue > 1.1f) {
 				transitionValue = 1.1f;
 				Application.LoadLevel(targetScene);
 			}
@@ -53,7 +53,7 @@ public class TransitionControl : MonoBehaviour
 	{
 		// A low depth draws this box over all other GUI.
 		GUI.depth = -1000;
-		if (!(transitionValue <= 0)) {
+		if (transitionValue > 0) {
 			Color fadeColor = GUI.color;
 			fadeColor.a = transitionValue;
 			GUI.color = fadeColor;
