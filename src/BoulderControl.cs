@@ -225,6 +225,4 @@ public class BoulderControl : MonoBehaviour {
 			}
 		}
 	}
-
-	public virtual void Main () {}
 }

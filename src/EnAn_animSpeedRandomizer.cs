@@ -9,6 +9,4 @@ public class EnAn_animSpeedRandomizer : MonoBehaviour {
 		// Each instance plays its default clip at a random speed so copies do not move in step.
 		animation[animation.clip.name].speed = Random.Range (minSpeed, maxSpeed);
 	}
-
-	public virtual void Main () {}
 }

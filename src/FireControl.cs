@@ -68,6 +68,4 @@ public class FireControl : MonoBehaviour {
 			CheckForPlayerHit ();
 		}
 	}
-
-	public virtual void Main () {}
 }

@@ -9,6 +9,4 @@ public class FoodModelPicker : MonoBehaviour {
 		// Picks one of the meshes each time the pooled object is reused.
 		meshFilter.mesh = meshes[Random.Range (0, meshes.Length)];
 	}
-
-	public virtual void Main () {}
 }

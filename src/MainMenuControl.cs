@@ -130,9 +130,4 @@ public class MainMenuControl : MonoBehaviour
 						titleImg.GetComponent<GUITexture>().color = tempColor;
 				}
 		}
-
-
-		public virtual void Main ()
-		{
-		}
 }

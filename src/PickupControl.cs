@@ -53,6 +53,4 @@ public class PickupControl : MonoBehaviour {
 		SpinnyCoin ();
 		CheckForPlayerHit ();
 	}
-
-	public virtual void Main () {}
 }

@@ -666,6 +666,4 @@ public class PlayerControl : MonoBehaviour {
 		
 		AudioListener.volume = 1f-TransitionControl.transitionValue;
 	}
-
-	public virtual void Main () {}
 }
