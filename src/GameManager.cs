@@ -428,7 +428,7 @@ public class GameManager : MonoBehaviour
 		cameraDepth = 0;
 		// A very low start value, so the first UpdateTileMap call always counts as scrolling down
 		// and never hits the upward-scroll error.
-		firstLiveTileY = -2147483647;
+		firstLiveTileY = -int.MaxValue;
 		
 		shake = 0;
 		
