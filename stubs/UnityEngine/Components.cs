@@ -172,26 +172,21 @@ namespace UnityEngine
 		}
 	}
 
-	public class GUIElement : Behaviour
-	{
-		public virtual bool HitTest(Vector3 screenPosition) { return false; }
-	}
-
-	public class GUITexture : GUIElement
+	public class GUITexture : Behaviour
 	{
 		public Color color = Color.white;
 		public Rect pixelInset;
 
 		/// <summary>The rect is the transform's position as a fraction of the screen, plus
 		/// pixelInset.</summary>
-		public override bool HitTest(Vector3 screenPosition)
+		public bool HitTest(Vector3 screenPosition)
 		{
 			Vector3 p = transform.position;
 			return new Rect(p.x * Screen.width + pixelInset.x, p.y * Screen.height + pixelInset.y, pixelInset.width, pixelInset.height).Contains(screenPosition);
 		}
 	}
 
-	public class GUIText : GUIElement
+	public class GUIText : Behaviour
 	{
 		public string text;
 		public Vector2 pixelOffset;

@@ -75,8 +75,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
+		public T GetComponent<T>() where T : Component { return components.OfType<T>().FirstOrDefault(); }
 		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type); }
 
 		public T GetComponentInChildren<T>() where T : Component
@@ -130,7 +129,6 @@ namespace UnityEngine
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 		public void SendMessage(string methodName, params object[] args) { gameObject.SendMessage(methodName, args); }
